@@ -85,6 +85,7 @@ public class Menu : MonoBehaviour
 
     public void ToMainMenu()
     {
+        _sceneController.ResetForMainMenu();
         // Build index 0 is used as the main menu.
         SceneManager.LoadScene(0);
     }

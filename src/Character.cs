@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class Character : ScriptableObject
+{
+    public string characterName;
+    public Sprite portrait;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class ChoiceOption
+{
+    public string text;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class Element : ScriptableObject
+{
+    public Color elementColor;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public abstract class NarrativeElementBase
+{
+    public abstract void Execute(NarrativeManager manager);
+}
