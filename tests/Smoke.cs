@@ -1,0 +1,7 @@
+using Xunit;
+
+public class SmokeTests : GameTest
+{
+    [Fact]
+    public void MainMenuOpens() => Assert.Contains("[New Game]", Do("show"));
+}
