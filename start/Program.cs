@@ -23,6 +23,8 @@ public static class Program
             if (words[0] == "quit") break;
             Console.WriteLine(Execute(words[0], words.Length > 1 ? words[1].Trim() : ""));
         }
+        // Unity writes PlayerPrefs to disk when the player quits.
+        PlayerPrefs.Save();
     }
 
     public static string Execute(string command, string argument)
@@ -44,9 +46,9 @@ public static class Program
                 InputSystem.SetControl(argument, 0f);
                 break;
             case "set":
-                var parts = argument.Split(' ', 2);
-                if (parts.Length < 2) return "set takes a name and a value";
-                if (!Set(parts[0], parts[1])) return "Nothing called " + parts[0];
+                int space = argument.LastIndexOf(' ');
+                if (space < 0) return "set takes a name and a value";
+                if (!Set(argument[..space], argument[(space + 1)..])) return "Nothing called " + argument[..space];
                 break;
             case "wait":
                 Engine.Run(float.Parse(argument, CultureInfo.InvariantCulture));
