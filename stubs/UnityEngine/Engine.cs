@@ -16,6 +16,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal bool stopped;
         internal Func<bool> waiting;
+        internal int frame;
     }
 
     public static class Engine
@@ -32,6 +33,7 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static int? pendingScene;
         internal static Scene activeScene;
+        static int frame;
         public static string DataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RoguelikeGame");
         public static string ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -90,6 +92,7 @@ namespace UnityEngine
         public static void Step(float delta = 1 / 60f)
         {
             Time.Advance(delta);
+            frame++;
             if (pendingScene is int index) LoadNow(index);
             foreach (var body in objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody>().ToList())
             {
@@ -110,7 +113,7 @@ namespace UnityEngine
             foreach (var c in coroutines.ToList())
             {
                 if (c.stopped || c.owner == null || !c.owner.gameObject.activeInHierarchy) coroutines.Remove(c);
-                else if (c.waiting == null || c.waiting()) Resume(c);
+                else if (c.frame != frame && (c.waiting == null || c.waiting())) Resume(c);
             }
             foreach (var b in Live<MonoBehaviour>().Where(b => b.started)) Send(b, "LateUpdate");
             FlushDestroyed();
@@ -204,6 +207,7 @@ namespace UnityEngine
         static void Resume(Coroutine c)
         {
             bool more = false;
+            c.frame = frame;
             Guard(() => more = c.routine.MoveNext());
             if (!more) { c.stopped = true; coroutines.Remove(c); return; }
             switch (c.routine.Current)
