@@ -176,6 +176,7 @@ public class PlayTests : GameTest
         Random.InitState(1);
         Do("press <Keyboard>/j");
         Assert.Equal(10, Hp(crab));
+        Assert.Equal(100, D.Health);
         Assert.Contains("Health: 100/100", Do("show"));
     }
 
@@ -259,22 +260,24 @@ public class PlayTests : GameTest
         Boons.AddBoon(B("Fire Strike"));
         Boons.AddBoon(B("Ice Strike"));
         Assert.Equal("IceAttack", D.AttackPrefab.name);
-        B("Big Heart").mutuallyExclusiveWith = new[] { B("Hard Shell") };
-        Boons.AddBoon(B("Hard Shell"));
-        Boons.AddBoon(B("Big Heart"));
+        B("Hard Shell").mutuallyExclusiveWith = new[] { B("Big Heart") };
+        B("Leech").mutuallyExclusiveWith = new[] { B("Sharp Claws") };
+        foreach (var name in new[] { "Hard Shell", "Big Heart", "Sharp Claws", "Leech" }) Boons.AddBoon(B(name));
         Assert.Equal(0f, D.Armor);
-        Assert.Equal("Ice Strike,Big Heart", PlayerPrefs.GetString("BoonData"));
+        Assert.Equal(0f, D.AdditionalCritChance);
+        Assert.Equal("Ice Strike,Big Heart,Leech", PlayerPrefs.GetString("BoonData"));
     }
 
     [Fact]
-    public void PlayBigHeartAddsHealthOnceAndStaysAppliedOnTheNextLevel()
+    public void PlayBigHeartAddsHealthOnceAndHealthCarriesToTheNextLevel()
     {
         Load("Reef1");
         Boons.AddBoon(B("Big Heart"));
         Assert.Equal(200, D.Health);
+        P.ApplyDamage(Vector3.right, 0, 30);
         Load("Reef2");
         var screen = Do("show");
-        Assert.Contains("Health: 200/200", screen);
+        Assert.Contains("Health: 170/200", screen);
         Assert.Contains("[BoonImage: Heart]", screen);
     }
 
@@ -286,6 +289,7 @@ public class PlayTests : GameTest
         Boons.AddBoon(B("Hard Shell"));
         PlayerPrefs.SetString("BoonData", PlayerPrefs.GetString("BoonData") + ",Gone");
         PlayerPrefs.Save();
+        Assert.Empty(Engine.Errors);
         Scenes.Boot();
         Do("click Continue");
         Do("wait 1");
@@ -364,6 +368,8 @@ public class PlayTests : GameTest
         Do("wait 2.5");
         Assert.Equal(19.5, bubble.transform.position.z, 3);
         Assert.False(bubble.GetComponent<BoxCollider>().enabled);
+        Do("wait 1");
+        Assert.True(bubble == null);
     }
 
     [Fact]
@@ -371,14 +377,16 @@ public class PlayTests : GameTest
     {
         Random.InitState(0);
         GameObject a = new GameObject("A"), b = new GameObject("B");
-        string Drop(float pa, float pb)
+        string Drop(float pa, float pb, float pbAfterAwake)
         {
             var go = new GameObject("D");
             go.SetActive(false);
-            go.AddComponent<ItemDropper>().itemProbabilities = new List<ItemDropper.ItemProb> { new() { item = a, probability = pa }, new() { item = b, probability = pb } };
+            var dropper = go.AddComponent<ItemDropper>();
+            dropper.itemProbabilities = new List<ItemDropper.ItemProb> { new() { item = a, probability = pa }, new() { item = b, probability = pb } };
             go.transform.position = Vector3.one;
             go.SetActive(true);
-            go.GetComponent<ItemDropper>().Drop();
+            dropper.itemProbabilities[1].probability = pbAfterAwake;
+            dropper.Drop();
             var item = GameObject.Find("A(Clone)") ?? GameObject.Find("B(Clone)");
             if (item == null) return null;
             Assert.Equal(Vector3.one, item.transform.position);
@@ -386,9 +394,9 @@ public class PlayTests : GameTest
             item.name = "Taken";
             return name;
         }
-        Assert.Null(Drop(0, 0));
-        Assert.Equal("B(Clone)", Drop(0, 1));
-        Assert.Equal("A(Clone)", Drop(1, 1));
+        Assert.Equal("B(Clone)", Drop(0, 1, 1));
+        Assert.Equal("A(Clone)", Drop(1, 1, 1));
+        Assert.Null(Drop(0, 0, 1));
     }
 
     [Fact]
