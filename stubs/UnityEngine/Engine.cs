@@ -55,7 +55,6 @@ namespace UnityEngine
 
         public static void AddScene(string name, Action build) => scenes.Add((name, build));
         internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
-        internal static string SceneName(int index) => scenes[index].name;
 
         public static void RunInitializers(Assembly assembly)
         {
@@ -127,7 +126,7 @@ namespace UnityEngine
         {
             pendingScene = null;
             foreach (var go in objects.Where(g => !g.persistent && g.transform.parent == null).ToList()) DestroyNow(go);
-            activeScene = new Scene { name = scenes[index].name, buildIndex = index };
+            activeScene = new Scene { name = scenes[index].name };
             Build(scenes[index].build);
             SceneManager.RaiseLoaded(activeScene);
         }

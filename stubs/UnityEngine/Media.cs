@@ -52,9 +52,7 @@ namespace UnityEngine
             if (value) Fire(name);
         }
 
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public void SetInteger(string name, int value) => parameters[name] = value;
 
         public void SetTrigger(string name)
         {

@@ -106,8 +106,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            Engine.Branch(this).Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+        public T[] GetComponentsInChildren<T>() =>
+            Engine.Branch(this).Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 
         public void SendMessage(string methodName, object value = null)
         {
@@ -134,8 +134,7 @@ namespace UnityEngine
         public T GetComponent<T>() => owner.GetComponent<T>();
         public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName) => owner.SendMessage(methodName);
+        public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
     }
 
     public class Behaviour : Component
@@ -201,8 +200,6 @@ namespace UnityEngine
 
         public Vector3 forward => rotation * Vector3.forward;
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
