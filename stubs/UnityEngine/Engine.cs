@@ -103,7 +103,7 @@ namespace UnityEngine
                 b.started = true;
                 if (Send(b, "Start") is IEnumerator routine) StartCoroutine(b, routine);
             }
-            foreach (var b in Live<MonoBehaviour>().Where(b => b.started)) Send(b, "Update");
+            foreach (var b in Live<MonoBehaviour>().Where(b => b.started)) Message(b, "Update");
             foreach (var t in timers.ToList())
             {
                 if (t.owner == null) timers.Remove(t);
@@ -114,9 +114,15 @@ namespace UnityEngine
                 if (c.stopped || c.owner == null || !c.owner.gameObject.activeInHierarchy) coroutines.Remove(c);
                 else if (c.frame != frame && (c.waiting == null || c.waiting())) Resume(c);
             }
-            foreach (var b in Live<MonoBehaviour>().Where(b => b.started)) Send(b, "LateUpdate");
+            foreach (var b in Live<MonoBehaviour>().Where(b => b.started)) Message(b, "LateUpdate");
             FlushDestroyed();
             keysDown.Clear();
+        }
+
+        /// <summary>A behaviour switched off earlier in the same frame gets no more messages.</summary>
+        static void Message(Behaviour b, string message)
+        {
+            if (b.enabled && b.gameObject.activeInHierarchy) Send(b, message);
         }
 
         static List<T> Live<T>() where T : Behaviour =>
