@@ -14,7 +14,6 @@ namespace UnityEngine.InputSystem
             public T ReadValue<T>() where T : struct => value is T t ? t : default;
         }
 
-        public string name { get; }
         public bool enabled { get; private set; }
         public event System.Action<CallbackContext> performed;
         public event System.Action<CallbackContext> canceled;
@@ -24,7 +23,6 @@ namespace UnityEngine.InputSystem
 
         public InputAction(string name = null, string binding = null)
         {
-            this.name = name;
             if (binding != null) AddBinding(binding);
         }
 

@@ -35,7 +35,7 @@ namespace UnityEngine
         internal static Scene activeScene;
         static int frame;
         public static string DataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RoguelikeGame");
-        public static string ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static readonly string ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
         public static readonly List<Exception> Errors = new List<Exception>();
         public static bool QuitRequested;
 
@@ -138,7 +138,7 @@ namespace UnityEngine
         }
 
         /// <summary>Builds objects as a scene file or prefab would lay them out: messages wait until all are set.</summary>
-        public static void Build(Action build)
+        static void Build(Action build)
         {
             if (building != null) { build(); return; }
             building = new List<GameObject>();
