@@ -84,7 +84,7 @@ public static class Program
         return true;
     }
 
-    /// <summary>What the screen shows: the active texts, images and controls, as plain text.</summary>
+    /// <summary>What the screen shows: the active texts, images and controls, and what is playing, as plain text.</summary>
     public static string Screen()
     {
         var lines = new System.Collections.Generic.List<string> { "== " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " ==" };
@@ -115,6 +115,9 @@ public static class Program
                 case Button b:
                     var label = b.GetComponentInChildren<TMP_Text>()?.text ?? b.name;
                     lines.Add(b.interactable ? $"[{label}]" : $"({label}: not available)");
+                    break;
+                case AudioSource a when a.isPlaying:
+                    lines.Add($"Playing {a.clip.name} at volume {a.volume:0.##}");
                     break;
                 case PlayerController p:
                     lines.Add($"Player @ {p.transform.position}");

@@ -115,7 +115,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void QualityIsKeptAfterRestartAndFullscreenFollowsToggleAndScreen()
+    public void QualityAndFullscreenAreKeptAfterRestartAndFullscreenFollowsScreen()
     {
         Do("click Settings");
         Do("set Quality Low");
@@ -126,6 +126,11 @@ public class MenuTests : GameTest
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Do("set Fullscreen off");
         Assert.False(Screen.fullScreen);
+        // The program saves the prefs when the player quits.
+        PlayerPrefs.Save();
+        Scenes.Boot();
+        Do("click Settings");
+        Assert.Contains("Fullscreen: off", Do("show"));
         Screen.fullScreen = true;
         Assert.Contains("Fullscreen: on", Do("wait 0.1"));
     }
@@ -284,11 +289,14 @@ public class StoryTests : GameTest
         Do("set <Mouse>/scroll 0,-1");
         Assert.Contains("[Let me pass.]", Do("show"));
         Do("click Let me pass.");
-        var screen = Do("wait 3");
+        var fading = Do("wait 0.5");
+        Assert.Contains("Playing DeepTheme at volume 0.", fading);
+        Assert.Contains("Playing ReefTheme at volume 0.", fading);
+        var screen = Do("wait 2.5");
         Assert.Contains("[Background: Abyss]", screen);
         Assert.Contains("Fight your way down", screen);
-        var playing = UnityEngine.Object.FindObjectsByType<AudioSource>(FindObjectsSortMode.None).Where(a => a.isPlaying);
-        Assert.Equal(new[] { "ReefTheme" }, playing.Select(a => a.clip.name));
+        Assert.Contains("Playing ReefTheme at volume 1", screen);
+        Assert.DoesNotContain("DeepTheme", screen);
     }
 
     [Fact]

@@ -38,7 +38,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void PlayStickWalksSpaceDashesAndReleaseStops()
+    public void PlayStickWalksSpaceDashesReleaseStopsAndTheWallBlocks()
     {
         Load("Reef1");
         Do("set <Gamepad>/leftStick 1,0");
@@ -52,6 +52,10 @@ public class PlayTests : GameTest
         var stopped = Pos;
         Do("wait 0.5");
         Assert.Equal(stopped, Pos);
+        Do("set <Gamepad>/leftStick 1,0");
+        Do("press <Keyboard>/j");
+        Do("wait 3");
+        Assert.Equal(19f, Pos.x, 3);
     }
 
     [Fact]

@@ -49,7 +49,6 @@ namespace UnityEngine
             SceneManager.ClearListeners();
             InputSystem.InputSystem.Reset();
             ProjectContext.Instance = null;
-            Screen.fullScreen = true;
             QualitySettings.level = 2;
         }
 

@@ -73,9 +73,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1, pitch = 1, spatialBlend;
+        public float pitch = 1, spatialBlend;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
-        float startedAt = float.NaN;
+        float startedAt = float.NaN, level = 1;
+
+        public float volume { get => level; set => level = Mathf.Clamp01(value); }
 
         public bool isPlaying => !float.IsNaN(startedAt) && clip != null && (loop || Time.realtimeSinceStartup - startedAt < clip.length);
         public void Play() => startedAt = Time.realtimeSinceStartup;

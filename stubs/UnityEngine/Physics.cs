@@ -1,5 +1,7 @@
 // Plain stand-in for Unity's physics, written from this game's calls: axis-aligned box colliders,
-// raycasts against them, bodies moved by their velocity, and a character controller on the plane y = 0.
+// raycasts against them, bodies moved by their velocity, and a character controller on the plane y = 0
+// that stops at solid colliders.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -58,16 +60,31 @@ namespace UnityEngine
         public float radius = 0.5f;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
-        public override Bounds bounds => new Bounds(transform.position, new Vector3(radius * 2, height, radius * 2));
+        Vector3 Size => new Vector3(radius * 2, height, radius * 2);
+        public override Bounds bounds => new Bounds(transform.position, Size);
 
+        /// <summary>Sideways, each axis in turn stops at the face of a solid collider it would enter; the ground is the plane y = 0.</summary>
         public void Move(Vector3 motion)
         {
             Vector3 start = transform.position;
-            Vector3 end = start + motion;
+            Vector3 end = start + Vector3.up * motion.y;
             isGrounded = end.y <= height / 2 + 1e-4f;
             if (isGrounded) end.y = height / 2;
+            var solids = FindObjectsByType<Collider>(FindObjectsSortMode.None).Where(c => c != this && c.enabled && !c.isTrigger).Select(c => c.bounds).ToList();
+            var walls = new List<Vector3>();
+            foreach (var axis in new[] { Vector3.right, Vector3.forward })
+            {
+                float wanted = Vector3.Dot(motion, axis), move = wanted, side = Vector3.Dot(Size, axis) / 2;
+                var here = new Bounds(end, Size - Vector3.one * 2e-4f);
+                var swept = new Bounds(end + axis * move / 2, Size + axis * Mathf.Abs(move) - Vector3.one * 2e-4f);
+                foreach (var b in solids.Where(b => swept.Intersects(b) && !here.Intersects(b)))
+                    move = move > 0 ? Mathf.Min(move, Vector3.Dot(b.min - end, axis) - side) : Mathf.Max(move, Vector3.Dot(b.max - end, axis) + side);
+                if (move != wanted) walls.Add(wanted > 0 ? -axis : axis);
+                end += axis * move;
+            }
             transform.position = end;
             velocity = Time.deltaTime > 0 ? (end - start) / Time.deltaTime : Vector3.zero;
+            foreach (var normal in walls) gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { normal = normal });
             if (isGrounded) gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { normal = Vector3.up });
         }
     }

@@ -129,7 +129,12 @@ namespace UnityEngine
     {
         public static int width = 1920;
         public static int height = 1080;
-        public static bool fullScreen = true;
+        /// <summary>Kept in the saved data from one start to the next, as the player keeps its screen mode.</summary>
+        public static bool fullScreen
+        {
+            get => PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode", 1) == 1;
+            set => PlayerPrefs.SetInt("Screenmanager Is Fullscreen mode", value ? 1 : 0);
+        }
     }
 
     public static class QualitySettings
