@@ -96,7 +96,7 @@ public class BoonDisplayUI : MonoBehaviour
     {
         foreach (var image in _currentBoonImages)
         {
-            Destroy(image.gameObject);
+            Destroy(image.transform.parent.gameObject);
         }
         _currentBoonImages.Clear();
     }

@@ -35,7 +35,7 @@ public class NarrativeInputHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Input actions are created anew in each OnEnable and disabled here.
+    /// Input actions are created anew in each OnEnable and disposed here.
     /// </summary>
     private void OnDisable()
     {
@@ -59,6 +59,7 @@ public class NarrativeInputHandler : MonoBehaviour
         };
 
         playerInputActions.UI.Disable();
+        playerInputActions.Dispose();
     }
 
     private void OnDestroy()

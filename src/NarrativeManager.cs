@@ -30,7 +30,7 @@ public class NarrativeManager : MonoBehaviour
         {
             // Null when the index is outside the list, so callers such as the input type checks
             // get no exception.
-            if (currentElementIndex < 0 || currentElementIndex >= currentNarrative.elements.Count)
+            if (currentNarrative == null || currentElementIndex < 0 || currentElementIndex >= currentNarrative.elements.Count)
             {
                 return null; // Handle out-of-bounds
             }
@@ -65,15 +65,19 @@ public class NarrativeManager : MonoBehaviour
         this.currentNarrative = _narrative;
         currentElementIndex = 0;
 
-        // A null or empty narrative leaves timeScale at 0 with no UI shown.
+        // A null or empty narrative ends at once, so time runs again.
         if (currentNarrative != null && currentNarrative.elements.Count > 0)
         {
             Debug.Log(Controller);
             Controller.gameObject.SetActive(true);
-            // The first element runs before the background and music are set up.
-            ExecuteElement(currentNarrative.elements[currentElementIndex]);
             BGManager.StartNarration(currentNarrative.InitialBackground);
             musicManager.PlayMusic(currentNarrative.InitialMusic);
+            // The first element runs after the background and music are set up, so its changes stay.
+            ExecuteElement(currentNarrative.elements[currentElementIndex]);
+        }
+        else
+        {
+            EndNarration();
         }
     }
     
@@ -81,13 +85,14 @@ public class NarrativeManager : MonoBehaviour
     {
         // Restores time before raising the event so listeners see the game running again.
         Time.timeScale = 1;
-        OnNarrativeEneded.Invoke();
         Controller.FlushCharacter();
         BGManager.EndNarration();
         Controller.EndNarration();
         Controller.gameObject.SetActive(false);
         // StopMusic hands off to the shuffled playlist instead of leaving silence.
         musicManager.StopMusic();
+        // Raised after the cleanup, so a listener may start another narration.
+        OnNarrativeEneded.Invoke();
     }
 
     private void ExecuteElement(NarrativeElementBase element)
@@ -137,7 +142,7 @@ public class NarrativeManager : MonoBehaviour
         }
         
         currentElementIndex++;
-        if (currentElementIndex < currentNarrative.elements.Count)
+        if (currentNarrative != null && currentElementIndex < currentNarrative.elements.Count)
         {
             ExecuteElement(currentNarrative.elements[currentElementIndex]);
         }

@@ -650,10 +650,10 @@ public class PlayerController : MonoBehaviour
         Renderer[] renderers = GetComponentsInChildren<Renderer>();
         foreach (Renderer renderer in renderers)
         {
-            originalMaterials[renderer] = renderer.materials;
+            originalMaterials[renderer] = renderer.sharedMaterials;
 
             // Create array of flash materials matching number of original materials
-            Material[] flashMaterials = new Material[renderer.materials.Length];
+            Material[] flashMaterials = new Material[renderer.sharedMaterials.Length];
             for (int i = 0; i < flashMaterials.Length; i++)
             {
                 flashMaterials[i] = flashMaterial;

@@ -64,8 +64,8 @@ public class RoguelikeSceneController
         if (nextScene != null)
         {
             LoadScene(nextScene);
-            // Saves after the load call, so SaveGame reads the active scene at that moment.
-            SaveGame();
+            // The load finishes on the next frame, so the scene being loaded is saved by name.
+            SaveGame(nextScene);
         }
         else
         {
@@ -137,10 +137,10 @@ public class RoguelikeSceneController
         Debug.Log($"Scene loaded: {sceneName}");
     }
 
-    public void SaveGame()
+    public void SaveGame(string sceneName = null)
     {
-        var currentScene = SceneManager.GetActiveScene().name;
-        // Skips saving when the active scene is not in any realm, or when the gallery flag is set,
+        var currentScene = sceneName ?? SceneManager.GetActiveScene().name;
+        // Skips saving when the scene is not in any realm, or when the gallery flag is set,
         // so those visits never overwrite the run.
         if (!IsValidScene(currentScene) ||
             PlayerPrefs.GetInt("EnteredFromTheGallery") != 0) return;

@@ -35,10 +35,10 @@ public class RoomGen : MonoBehaviour
                 float xPos = gridWidth + x * Mathf.Sqrt(3f) * hexRadius;
                 float zPos = gridHeight + z * 3 / 2f * hexRadius;
 
-                // Odd columns are offset by 0.75·r so the hexes interlock.
-                if (x % 2 != 0)
+                // Odd rows are offset by half a column, √3·r / 2, so the hexes interlock.
+                if (z % 2 != 0)
                 {
-                    zPos += 0.75f * hexRadius;
+                    xPos += Mathf.Sqrt(3f) * hexRadius / 2f;
                 }
             
                 Vector3 position = new Vector3(xPos, yOffset, zPos);

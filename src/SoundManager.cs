@@ -79,7 +79,7 @@ public class SoundManager : MonoBehaviour
         playingSounds[sound] = audio; // Track the sound
 
         // Start a coroutine to clean up the audio source after the clip finishes playing
-        StartCoroutine(CleanUpAudioSource(soundObject, audio.clip.length, sound));
+        StartCoroutine(CleanUpAudioSource(soundObject, audio.clip.length / Mathf.Abs(audio.pitch), sound));
     }
 
     // Coroutine to destroy the sound object after it finishes playing

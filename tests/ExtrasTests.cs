@@ -43,6 +43,13 @@ public class ExtrasSoundTests : GameTest
         sounds.PlaySound("Hit");
         Engine.Step();
         Assert.Equal(new[] { "Ouch" }, Sounds());
+        Engine.Step(0.6f);
+        sounds.Pitch = 0.5f;
+        sounds.PlaySound("Hit");
+        Engine.Step(0.75f);
+        Assert.Single(Sounds());
+        Engine.Step(0.3f);
+        Assert.Empty(Sounds());
     }
 
     [Fact]

@@ -315,6 +315,25 @@ public class StoryTests : GameTest
     }
 
     [Fact]
+    public void AnEndListenerCanStartTheNextStoryAndAnEmptyPoolEndsAtOnce()
+    {
+        Load("Intro");
+        var manager = Find<NarrativeManager>();
+        var story = Field<Narrative>(manager, "currentNarrative");
+        manager.OnNarrativeEneded = new UnityEngine.Events.UnityEvent();
+        manager.OnNarrativeEneded.AddListener(() => manager.StartNarration(story));
+        manager.EndNarration();
+        Assert.Equal(0, Time.timeScale);
+        Assert.Contains("The tide pulls you under.", Do("wait 3"));
+        var setter = Find<NarrativeSetter>();
+        setter.GetTags()[0].poolNarratives = new Narrative[0];
+        setter.Play();
+        Assert.Equal(1, Time.timeScale);
+        Do("press <Keyboard>/space");
+        Assert.Contains("== Reef", Do("wait 1"));
+    }
+
+    [Fact]
     public void FirstPlayShowsFirstTimeStoryAndLaterPlaysThePool()
     {
         Load("Intro");
@@ -338,7 +357,9 @@ public class StoryRealmTests : GameTest
     static string Go()
     {
         SC.GoToNextScene();
+        var saved = PlayerPrefs.GetString("GameSaveData");
         Engine.Step();
+        Assert.Contains($"\"lastLoadedScene\":\"{Scene}\"", saved);
         return Scene;
     }
 

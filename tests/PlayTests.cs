@@ -243,6 +243,8 @@ public class PlayTests : GameTest
         Assert.Equal(new[] { offered[0] }, Boons.currentBoons);
         Assert.Equal(after, Stats(D));
         Assert.Contains($"[BoonImage: {offered[0].icon.name}]", Do("show"));
+        Find<BoonDisplayUI>().UpdateBoonDisplay();
+        Assert.Single(Do("wait 0.1").Split('\n'), line => line.StartsWith("[BoonBG"));
     }
 
     [Fact]
@@ -409,8 +411,8 @@ public class PlayTests : GameTest
         Load("Reef1");
         var tiles = Object.FindObjectsByType<BoxCollider>(FindObjectsSortMode.None).Where(c => c.gameObject.name == "Tile(Clone)").Select(c => c.transform.position).ToList();
         Assert.Equal(25, tiles.Count);
-        Assert.Equal(5, tiles.Select(t => t.x).Distinct().Count());
-        Assert.Equal(10, tiles.Select(t => t.z).Distinct().Count());
+        Assert.Equal(10, tiles.Select(t => t.x).Distinct().Count());
+        Assert.Equal(5, tiles.Select(t => t.z).Distinct().Count());
         Assert.Equal(1, Find<NavMeshSurface>().bakes);
     }
 }

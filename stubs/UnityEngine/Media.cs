@@ -1,6 +1,6 @@
 // Plain stand-in for Unity's assets and media components, written from this game's calls: sprites,
 // materials, renderers, cameras, UI rect transforms, the animator (its parameters recorded, clip
-// events registered by the host) and audio sources that play for their clip's length.
+// events registered by the host) and audio sources that play for their clip's length over their pitch.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -18,6 +18,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material[] materials = new Material[0];
+        public Material[] sharedMaterials { get => materials; set => materials = value; }
     }
 
     public class RectTransform : Component
@@ -79,7 +80,7 @@ namespace UnityEngine
 
         public float volume { get => level; set => level = Mathf.Clamp01(value); }
 
-        public bool isPlaying => !float.IsNaN(startedAt) && clip != null && (loop || Time.realtimeSinceStartup - startedAt < clip.length);
+        public bool isPlaying => !float.IsNaN(startedAt) && clip != null && (loop || Time.realtimeSinceStartup - startedAt < clip.length / Mathf.Abs(pitch));
         public void Play() => startedAt = Time.realtimeSinceStartup;
         public void Stop() => startedAt = float.NaN;
         public void PlayOneShot(AudioClip oneShot) => Debug.Log("Sound: " + oneShot.name);
