@@ -1,6 +1,7 @@
 // Plain stand-in for Unity's assets and media components, written from this game's calls: sprites,
 // materials, renderers, cameras, UI rect transforms, the animator (its parameters recorded, clip
-// events registered by the host) and audio sources that play for their clip's length over their pitch.
+// events registered by the host) and audio sources that play for their clip's length over their
+// pitch.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -18,7 +19,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material[] materials = new Material[0];
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
+        public Material[] sharedMaterials => materials;
     }
 
     public class RectTransform : Component
