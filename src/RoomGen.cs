@@ -23,8 +23,8 @@ public class RoomGen : MonoBehaviour
     {
         // Shifts the start back by half the grid width. With 5 columns and radius 5 that is about
         // -21.65 from the centre.
-        float gridWidth = -gridSizeX * Mathf.Sqrt(3f) * hexRadius / 2f + transform.position.x;
-        float gridHeight = -gridSizeZ * 3 / 2f * hexRadius / 2f + transform.position.z;
+        float startX = -gridSizeX * Mathf.Sqrt(3f) * hexRadius / 2f + transform.position.x;
+        float startZ = -gridSizeZ * 3 / 2f * hexRadius / 2f + transform.position.z;
 
         for (int x = 0; x < gridSizeX; x++)
         {
@@ -32,8 +32,8 @@ public class RoomGen : MonoBehaviour
             {
                 // Columns are √3·r apart, which is about 8.66 for r = 5. Rows are 1.5·r apart,
                 // which is 7.5.
-                float xPos = gridWidth + x * Mathf.Sqrt(3f) * hexRadius;
-                float zPos = gridHeight + z * 3 / 2f * hexRadius;
+                float xPos = startX + x * Mathf.Sqrt(3f) * hexRadius;
+                float zPos = startZ + z * 3 / 2f * hexRadius;
 
                 // Odd rows are offset by half a column, √3·r / 2, so the hexes interlock.
                 if (z % 2 != 0)
