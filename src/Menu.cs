@@ -35,7 +35,7 @@ public class Menu : MonoBehaviour
         // fadeDuration 0.5, t = 0.25 gives alpha 0.5.
         for (var t = 0.0f; t < fadeDuration; t += Time.unscaledDeltaTime)
         {
-            var normalizedTime = t * 1 / fadeDuration;
+            var normalizedTime = t / fadeDuration;
             fade.color = new Color(fade.color.r, fade.color.g, fade.color.b, normalizedTime);
             yield return null;
         }
@@ -52,7 +52,7 @@ public class Menu : MonoBehaviour
         
         for (var t = fadeDuration; t > 0.0f; t -= Time.unscaledDeltaTime)
         {
-            var normalizedTime = t * 1 / fadeDuration;
+            var normalizedTime = t / fadeDuration;
             fade.color = new Color(fade.color.r, fade.color.g, fade.color.b, normalizedTime);
             yield return null;
         }
@@ -122,7 +122,7 @@ public class Menu : MonoBehaviour
         StartCoroutine(FadeToBlack(_sceneController.LoadGame));
     }
 
-    public async void NextLevel()
+    public void NextLevel()
     {
         StartCoroutine(FadeToBlack(_sceneController.GoToNextScene));
     }
