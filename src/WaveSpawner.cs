@@ -86,15 +86,9 @@ public class WaveSpawner : MonoBehaviour
         // two waypoints: the point before its own and its own spawn point.
         previousSpawnPoint = availableSpawnPoints[^1];
 
-        var enemiesToSpawn = new List<GameObject>();
-        foreach (var enemyPrefab in wave.enemyPrefabs)
-        {
-            enemiesToSpawn.Add(enemyPrefab);
-        }
-
         var spawnPointIndex = 0;
 
-        for (var i = 0; i < enemiesToSpawn.Count; i++)
+        for (var i = 0; i < wave.enemyPrefabs.Length; i++)
         {
             // Each spawn point takes at most one enemy per wave; extra enemies are dropped.
             if (spawnPointIndex >= availableSpawnPoints.Count)
@@ -104,7 +98,7 @@ public class WaveSpawner : MonoBehaviour
             }
 
             var spawnPoint = availableSpawnPoints[spawnPointIndex];
-            GameObject enemyPrefab = enemiesToSpawn[i];
+            GameObject enemyPrefab = wave.enemyPrefabs[i];
 
             if (enemyPrefab == null)
             {
